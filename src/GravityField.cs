@@ -1,0 +1,46 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+public class GravityField : MonoBehaviour
+{
+    public float forceMultiplier = 1000f;
+
+    List<Rigidbody2D> objects;
+
+    private void Awake()
+    {
+        objects = new List<Rigidbody2D>();
+    }
+
+    private void FixedUpdate()
+    {
+        foreach (Rigidbody2D body in objects)
+        {
+            // Force per step is forceMultiplier*fixedDeltaTime*mass squared toward the centre,
+            // e.g. 1000*0.02*2*2 = 80 for mass 2, whatever the distance.
+            Vector3 forceDirection = (transform.position - body.transform.position).normalized * forceMultiplier * Time.fixedDeltaTime;
+            forceDirection *= (body.mass * body.mass);
+            body.AddForce(new Vector2(forceDirection.x, forceDirection.y));
+        }
+    }
+
+    private void OnTriggerEnter2D(Collider2D collision)
+    {
+        GravityObject gravityObject = collision.GetComponent<GravityObject>();
+        if (gravityObject != null)
+        {
+            // Only bodies carrying GravityObject are tracked; its RequireComponent ensures a
+            // Rigidbody2D.
+            objects.Add(gravityObject.GetComponent<Rigidbody2D>());
+        }
+    }
+
+    private void OnTriggerExit2D(Collider2D collision)
+    {
+        GravityObject gravityObject = collision.GetComponent<GravityObject>();
+        if (gravityObject != null)
+        {
+            objects.Remove(gravityObject.GetComponent<Rigidbody2D>());
+        }
+    }
+}
