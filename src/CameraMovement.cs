@@ -112,14 +112,14 @@ public class CameraMovement : MonoBehaviour
                 {
                     swipe = true;
                     focus = false;
-                    // The pan scales with orthographicSize twice: a 10 px drag at size 20 with
-                    // divider 20 gives 10*20/20*20 = 200 units.
+                    // The pan scales with orthographicSize once: a 10 px drag at size 20 with
+                    // divider 20 gives 10*20/20 = 10 units.
                     float dx = (fp.x - lp.x) * Camera.orthographicSize / swipeDivider;
                     float dy = (fp.y - lp.y) * Camera.orthographicSize / swipeDivider;
                     if (!UITouched)
                     {
-                        targetX += dx * Camera.orthographicSize;
-                        targetY += dy * Camera.orthographicSize;
+                        targetX += dx;
+                        targetY += dy;
                     }
                     fp = lp;
                 }

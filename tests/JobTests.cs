@@ -71,7 +71,7 @@ public class JobTests
         Assert.True(Camera.main.orthographicSize > 18.3f);
         Engine.Load(1);
         Run("touch Began 600 400", "frames 1", "touch Moved 612 400", "frames 1", "touch Ended 612 400", "frames 100");
-        Assert.True(At("Main Camera").x < -1);
+        Assert.Equal(-12, At("Main Camera").x, 1);
         Engine.Load(1);
         Run("touch Began 190 210", "frames 1", "touch Moved 250 210", "frames 1", "touch Ended 250 210", "frames 100");
         Assert.Equal(0, At("Main Camera").x);
