@@ -59,16 +59,18 @@ namespace UnityEngine
             Build(Scenes[index]);
         }
 
+        static bool Enabled(Component c) => c.gameObject.activeSelf && !(c is Behaviour b && !b.enabled);
+
         internal static void Send(Component c, string message, object arg = null)
         {
-            if (!c.gameObject.activeSelf || c is Behaviour b && !b.enabled) return;
+            if (!Enabled(c)) return;
             var m = c.GetType().GetMethod(message, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
             m?.Invoke(c, m.GetParameters().Length == 0 ? null : new[] { arg });
         }
 
         static void Run(Component c, string message)
         {
-            if (!c.started && c.gameObject.activeSelf && !(c is Behaviour b && !b.enabled))
+            if (!c.started && Enabled(c))
             {
                 c.started = true;
                 Send(c, "Start");
@@ -101,7 +103,7 @@ namespace UnityEngine
             }
             doomed.Clear();
             coroutines.RemoveAll(c => c.b.gameObject.destroyed);
-            Physics2D.Update(true);
+            Physics2D.Contacts(true);
             if (pendingScene >= 0)
             {
                 int index = pendingScene;
@@ -147,11 +149,11 @@ namespace UnityEngine
                 rb.transform.position += (Vector3)(rb.velocity * Time.fixedDeltaTime);
                 rb.transform.Rotate(new Vector3(0, 0, rb.spin * Time.fixedDeltaTime), Space.World);
             }
-            Update(false);
+            Contacts(false);
         }
 
         /// <summary>Sends the messages of contacts that began or ended; at a frame's end, only the ends.</summary>
-        internal static void Update(bool endsOnly)
+        internal static void Contacts(bool endsOnly)
         {
             var all = Colliders().ToArray();
             var now = new HashSet<(CircleCollider2D, CircleCollider2D)>();

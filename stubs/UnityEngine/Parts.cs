@@ -41,7 +41,7 @@ namespace UnityEngine
     public class Camera : Behaviour
     {
         /// <summary>The fixed screen, in pixels.</summary>
-        public const int width = 800, height = 600;
+        const int width = 800, height = 600;
         public float orthographicSize = 5;
 
         public static Camera main => Engine.Objects.Where(o => o.tag == "MainCamera").Select(o => o.GetComponent<Camera>()).FirstOrDefault(c => c != null);
