@@ -16,7 +16,7 @@ public class QuadMeteor : MonoBehaviour
 
     private void FixedUpdate()
     {
-        rigidbody2D.AddTorque(100f);
+        rigidbody2D.AddTorque(TorqueAmount);
     }
 
     private void OnMouseDown()
