@@ -18,7 +18,7 @@ public class RocketController : MonoBehaviour
     private List<Transform> targets;
     [SerializeField]
     private List<Transform> secendaryTargets;
-    private float realTimeToDestroy;
+    private float launchTime;
 
     [SerializeField]
     private GameObject miniRocketPrefab;
@@ -31,9 +31,8 @@ public class RocketController : MonoBehaviour
     private void Awake()
     {
         rigidbody2D = GetComponent<Rigidbody2D>();
-        // Absolute time before which no thrust is applied; the name aside, nothing is destroyed at
-        // this time.
-        realTimeToDestroy = Time.time + timeToLaunch;
+        // Absolute time before which no thrust is applied.
+        launchTime = Time.time + timeToLaunch;
         gameManager = FindObjectOfType<GameManager>();
     }
 
@@ -44,7 +43,7 @@ public class RocketController : MonoBehaviour
 
     private void FixedUpdate()
     {
-        if (Time.time > realTimeToDestroy && targets.Count>0)
+        if (Time.time > launchTime && targets.Count>0)
         {
             // Signed angle from the nose to the target, converted to radians; positive means the
             // target lies counterclockwise.
