@@ -47,7 +47,7 @@ public class RocketController : MonoBehaviour
         {
             // Signed angle from the nose to the target, converted to radians; positive means the
             // target lies counterclockwise.
-            float angle = Vector3.SignedAngle(transform.up, (targets[0].position - transform.position).normalized, new Vector3(0, 0, 1)) * Mathf.PI / 180;
+            float angle = Vector3.SignedAngle(transform.up, (targets[0].position - transform.position).normalized, Vector3.forward) * Mathf.PI / 180;
             // Full thrust when facing the target, none once it is 90 degrees or more off.
             float thrust = Mathf.Cos(angle)* maximumThrust;
             thrust =  thrust>0? thrust : 0;
