@@ -47,16 +47,16 @@ public class CameraMovement : MonoBehaviour
         Vector3 newScreenTarget = new Vector3(targetX, targetY, 0f);
         // Each frame applies followSpeed*deltaTime of the remaining offset, e.g. 5*0.02 = 0.1
         // moves 10% and leaves 90%.
-        Vector3 v = Vector3.Lerp(Vector3.zero, newScreenTarget, followSpeed * Time.deltaTime);
-        transform.position += v;
+        Vector3 step = Vector3.Lerp(Vector3.zero, newScreenTarget, followSpeed * Time.deltaTime);
+        transform.position += step;
         // The background moves a fifth as far as the camera, giving parallax.
-        background.position += v / 5 ;
+        background.position += step / 5 ;
 
-        targetX -= v.x;
-        targetY -= v.y;
-        float o = Mathf.Lerp(0f, targetSize, followSpeed * Time.deltaTime);
-        targetSize -= o;
-        Camera.orthographicSize -= o;
+        targetX -= step.x;
+        targetY -= step.y;
+        float sizeStep = Mathf.Lerp(0f, targetSize, followSpeed * Time.deltaTime);
+        targetSize -= sizeStep;
+        Camera.orthographicSize -= sizeStep;
 
         Camera.orthographicSize = Mathf.Clamp(Camera.orthographicSize, 8f, 40f);
     }
@@ -144,12 +144,12 @@ public class CameraMovement : MonoBehaviour
             Vector2 past_zero = t_zero.position - t_zero.deltaPosition;
             Vector2 past_one = t_one.position - t_one.deltaPosition;
 
-            float pj_mag = (past_zero - past_one).magnitude;
+            float past_mag = (past_zero - past_one).magnitude;
             float cur_mag = (t_zero.position - t_one.position).magnitude;
 
             // A positive diff means the fingers moved closer; subtracting it makes targetSize
             // negative, which grows orthographicSize and zooms out.
-            float diff = pj_mag - cur_mag;
+            float diff = past_mag - cur_mag;
             if (!UITouched)
             {
                 targetSize -= diff * Time.deltaTime * touchZoomSpeed * Mathf.Sqrt(Camera.orthographicSize);
