@@ -178,7 +178,7 @@ public class CameraMovement : MonoBehaviour
 
     bool IsPointerOver2DCollider()
     {
-        Vector3 worldPoint = Camera.ScreenToWorldPoint((Vector3) Input.GetTouch(0).position);
+        Vector3 worldPoint = Camera.ScreenToWorldPoint(Input.GetTouch(0).position);
         Collider2D hit = Physics2D.OverlapPoint(new Vector2(worldPoint.x, worldPoint.y), layer_mask_interactable);
         if (hit)
         {
