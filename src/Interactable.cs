@@ -16,9 +16,7 @@ public class Interactable : MonoBehaviour
         if (held)
         {
 
-            Vector3 tmpVec = Input.mousePosition;
-            tmpVec = Camera.main.ScreenToWorldPoint(tmpVec);
-            Vector2 currPos = new Vector3(tmpVec.x, tmpVec.y);
+            Vector2 currPos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
             
             // Drags of 3 world units or less never push.
             if ((currPos - startPos).magnitude > swipeThreshold)
@@ -36,8 +34,7 @@ public class Interactable : MonoBehaviour
 
     private void OnMouseDown() {
         if (Input.GetMouseButton(0)) {
-            startPos = Input.mousePosition;
-            startPos = Camera.main.ScreenToWorldPoint(startPos);
+            startPos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
             held = true;
         }
     }
