@@ -18,9 +18,9 @@ public class GravityField : MonoBehaviour
         {
             // Force per step is forceMultiplier*fixedDeltaTime*mass squared toward the centre,
             // e.g. 1000*0.02*2*2 = 80 for mass 2, whatever the distance.
-            Vector3 forceDirection = (transform.position - body.transform.position).normalized * forceMultiplier * Time.fixedDeltaTime;
-            forceDirection *= (body.mass * body.mass);
-            body.AddForce(new Vector2(forceDirection.x, forceDirection.y));
+            Vector3 force = (transform.position - body.transform.position).normalized * forceMultiplier * Time.fixedDeltaTime;
+            force *= (body.mass * body.mass);
+            body.AddForce(new Vector2(force.x, force.y));
         }
     }
 
