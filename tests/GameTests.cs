@@ -8,12 +8,12 @@ using Object = UnityEngine.Object;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-/// <summary>The jobs of JOBS.md, run through the example's scenes, prefabs and input lines.</summary>
-public class JobTests
+/// <summary>What the scripts do, run through the example's scenes, prefabs and input lines.</summary>
+public class GameTests
 {
     readonly StringWriter output = new StringWriter();
 
-    public JobTests()
+    public GameTests()
     {
         Console.SetOut(output);
         Program.Setup();
