@@ -78,7 +78,7 @@ namespace UnityEngine
             if (c.started && message != null) Send(c, message);
         }
 
-        /// <summary>One frame of 0.02 s, in ENGINE.md's order.</summary>
+        /// <summary>One frame of 0.02 s: Start, FixedUpdate, physics, mouse, Update, coroutines, then the frame's end.</summary>
         public static void Frame()
         {
             var all = Live<Component>();
